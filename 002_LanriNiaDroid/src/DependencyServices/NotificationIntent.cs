@@ -1,0 +1,23 @@
+using Android.App;
+using Android.Content;
+using Android.Media;
+using Android.Net;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using LanriNia.DependencyServices;
+
+namespace LanriNia.Droid.DependencyServices
+{
+    public class NotificationIntent : INotificationIntent
+    {
+        /// <summary>
+        /// Delegates to the running activity, so MainActivity.Instance must already be set.
+        /// </summary>
+        public void GetNotificationIntent()
+        {
+            MainActivity.Instance.OpenNewIntent();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using LanriNia.Services;
+
+namespace LanriNia.Droid.Services
+{
+    /// <summary>
+    /// Returns the Android secure ID string. It can change after a factory reset.
+    /// </summary>
+    public class AndroidDevice : IDevice
+    {
+        public string GetIdentifier()
+        {
+            return Android.Provider.Settings.Secure.GetString(
+                    Application.Context.ContentResolver,
+                    Android.Provider.Settings.Secure.AndroidId);
+        }
+    }
+}
