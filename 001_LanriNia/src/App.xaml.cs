@@ -13,7 +13,10 @@ namespace LanriNia {
     {
 
         public static string AppName { get { return "CyviLix"; } }
-        public static string BaseUrl { get { return "https://app.service.example"; } }
+        /// <summary>
+        /// The API address: the setting LANRINIA_BASE_URL when given, else the service's own.
+        /// </summary>
+        public static string BaseUrl { get { return Environment.GetEnvironmentVariable("LANRINIA_BASE_URL") ?? "https://app.service.example"; } }
 
         /// <summary>
         /// version of the tables
@@ -72,6 +75,14 @@ namespace LanriNia {
         }
 
 
+
+        /// <summary>
+        /// Push is set up on this device once a push token is stored under key 1.
+        /// </summary>
+        public static async System.Threading.Tasks.Task<bool> CheckNotificationPushSettings() {
+            var token = await new DbTable<NotificationToken>().GetModel(1);
+            return !string.IsNullOrEmpty(token?.DeviceToken);
+        }
 
         protected override void OnSleep () {
             // Handle when your app sleeps

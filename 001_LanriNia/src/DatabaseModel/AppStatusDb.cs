@@ -1,4 +1,4 @@
-using LanriNia.Model;
+using LanriNia.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 
 
 namespace LanriNia.ViewModel
@@ -295,9 +296,8 @@ namespace LanriNia.ViewModel
 
                 if (fetchingStatus != null)
                 {
-                    // "ddd MM yyyy" has no day-of-month, so two dates only match when both the
-                    // weekday and the month and year are equal.
-                    if (fetchingStatus.LastDataFetchedTime.ToString("ddd MM yyyy").Equals(DateTime.Now.ToString("ddd MM yyyy")))
+                    // Data fetched earlier the same day is used as it is.
+                    if (fetchingStatus.DataFetched && fetchingStatus.LastDataFetchedTime.ToString("dd MM yyyy").Equals(DateTime.Now.ToString("dd MM yyyy")))
                     {
                         App.dataFetched = true;
                     }

@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using LanriNia.ViewModel;
 using MvvmHelpers;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using System.Globalization;
 using OxyPlot.Xamarin.Forms;
 using OxyPlot;

@@ -4,6 +4,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Graphics = Android.Graphics;
 
+[assembly: ExportRenderer(typeof(LanriNia.CustomControls.BoxEditor), typeof(LanriNia.Droid.CustomRenderers.BoxEditorRenderer))]
+[assembly: ExportRenderer(typeof(LanriNia.CustomControls.NoBorderEditor), typeof(LanriNia.Droid.CustomRenderers.NoBorderEditorRenderer))]
+
 namespace LanriNia.Droid.CustomRenderers
 {
     public class BoxEditorRenderer : EditorRenderer

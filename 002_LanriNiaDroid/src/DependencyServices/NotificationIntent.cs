@@ -8,6 +8,8 @@ using Android.Views;
 using Android.Widget;
 using LanriNia.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(LanriNia.Droid.DependencyServices.NotificationIntent))]
+
 namespace LanriNia.Droid.DependencyServices
 {
     public class NotificationIntent : INotificationIntent

@@ -6,6 +6,8 @@ using Android.Views;
 using Android.Widget;
 using LanriNia.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(LanriNia.Droid.Services.AndroidDevice))]
+
 namespace LanriNia.Droid.Services
 {
     /// <summary>
