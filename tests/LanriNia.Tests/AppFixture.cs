@@ -136,10 +136,14 @@ namespace LanriNia.Tests
             return Screen.WaitForPage(TimeSpan.FromSeconds(30));
         }
 
+        /// <summary>
+        /// Polls the condition off the main thread, so it may wait on the app's tasks; a read that
+        /// meets a table the app is rebuilding counts as not yet.
+        /// </summary>
         public static void WaitUntil(Func<bool> condition, int seconds = 15)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!Get(condition))
+            while (!System.Threading.Tasks.Task.Run(() => { try { return condition(); } catch (Exception) { return false; } }).Result)
             {
                 Assert.True(DateTime.UtcNow < end, "timed out waiting");
                 Thread.Sleep(100);
