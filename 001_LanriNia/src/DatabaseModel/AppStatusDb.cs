@@ -49,7 +49,7 @@ namespace LanriNia.DatabaseModel
         public Task<AppStatusModel> GetAppStatus(int id)
         {
             // Gives null when no row has this Id.
-            return database.Table<AppStatusModel>().Where(x => x.Id == id).FirstOrDefaultAsync();
+            return database.Table<AppStatusModel>().Where(x => x.Key == id).FirstOrDefaultAsync();
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace LanriNia.DatabaseModel
         public async Task<int> SaveFetchStatus(AppStatusModel model)
         {
             //Get the record from table if exist else insert it.
-            var chartDataFetchRecord = await database.Table<AppStatusModel>().Where(x => x.Id == model.Id).FirstOrDefaultAsync();
+            var chartDataFetchRecord = await database.Table<AppStatusModel>().Where(x => x.Key == model.Key).FirstOrDefaultAsync();
 
             // The lookup is by Id, so a model with an unsaved Id is inserted as a new row instead
             // of updating one.

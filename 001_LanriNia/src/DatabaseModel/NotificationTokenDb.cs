@@ -29,14 +29,14 @@ namespace LanriNia.DatabaseModel
 
 		public Task<NotificationToken> GetToken(int id)
         {
-			return database.Table<NotificationToken>().Where(x => x.Id == id).FirstOrDefaultAsync();
+			return database.Table<NotificationToken>().Where(x => x.Key == id).FirstOrDefaultAsync();
         }
 
 		public async Task<int> SaveFetchStatus(NotificationToken model)
         {
             // Upsert on Id, which returns Key: inserts when that Key is absent and otherwise
             // replaces the stored token.
-            if (await database.Table<NotificationToken>().Where(x => x.Id == model.Id).FirstOrDefaultAsync() == null)
+            if (await database.Table<NotificationToken>().Where(x => x.Key == model.Key).FirstOrDefaultAsync() == null)
             {
                 return await database.InsertAsync(model);
             }
