@@ -27,8 +27,7 @@ namespace LanriNia.Tests
             Ui.Get(() => Ui.Find<CarouselViewControl>(page).ItemsSource?.Cast<PlotView>().ToList());
 
         int[] Counts(string type, int days, string[] columns) =>
-            columns.Select(c => app.Entries.Count(e => e.Type == type && e.Location != "Quay" && e.Column == c && e.Time >= DateTime.Now.AddDays(-days))
-                * (type == "Hygiene" && c == "Clean" ? 2 : 1)).ToArray();
+            columns.Select(c => app.Entries.Count(e => e.Type == type && e.Location != "Quay" && e.Column == c && e.Time >= DateTime.Now.AddDays(-days))).ToArray();
 
         void Choose(Page page, string radioLayout, string value)
         {

@@ -74,7 +74,7 @@ namespace LanriNia.Tests
         }
 
         [Fact]
-        public async Task DbTable_upserts_by_id_and_migration_keeps_rows()
+        public async Task DbTable_upserts_by_id_and_migrations_keep_rows()
         {
             var table = new DbTable<TestModel>();
             await table.DropTable();
@@ -87,6 +87,11 @@ namespace LanriNia.Tests
             Assert.Equal(new[] { "b", "c" }, (await table.GetTableList()).Select(r => r.Version).OrderBy(v => v));
             await table.DropTable();
             Assert.Empty(await table.GetTableList());
+
+            var status = new DbTable<AppStatusModel>();
+            var before = (await status.GetTableList()).Count;
+            await MigrationService.DBMigrtionController();
+            Assert.Equal(before, (await status.GetTableList()).Count);
         }
 
         [Fact]

@@ -108,17 +108,17 @@ namespace LanriNia.Tests
         [Fact]
         public async Task Token_refresh_stores_the_token_and_the_next_login_sends_it()
         {
-            var app = new DbTable<NotificationToken>();
-            await app.DropTable();
+            var tokens = new DbTable<NotificationToken>();
+            await tokens.DropTable();
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => app.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
+            Ui.WaitUntil(() => tokens.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
             var first = FirebaseInstanceId.Instance.Token;
 
             FirebaseInstanceId.Instance.DeleteInstanceId();
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => app.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
+            Ui.WaitUntil(() => tokens.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
             Assert.NotEqual(first, FirebaseInstanceId.Instance.Token);
-            Assert.Single(await app.GetTableList());
+            Assert.Single(await tokens.GetTableList());
 
             Ui.Login();
             Assert.Equal(FirebaseInstanceId.Instance.Token, (string)fixture.Server.LoginRequests.Last()["Devtoken"]);

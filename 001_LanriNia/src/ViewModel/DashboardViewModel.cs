@@ -352,8 +352,8 @@ namespace LanriNia.ViewModel
         }
 
         /// <summary>
-        /// Returns false only when offline; a failed HTTP response still marks the day as fetched,
-        /// so no retry happens until the next day.
+        /// Returns false only when offline; a failed HTTP response still marks this run as fetched,
+        /// so no retry happens until the app starts again or the user refreshes.
         /// </summary>
         private async Task<bool> ExecuteFetchData()
         {
