@@ -21,13 +21,7 @@ namespace LanriNia.Launcher
             Print(Screen.WaitForPage(TimeSpan.FromSeconds(30)));
             if (args.Length == 3 && args[0] == "--login")
             {
-                Screen.OnMain(() =>
-                {
-                    var login = (Views.LoginPage)Application.Current.MainPage;
-                    login.FindByName<Entry>("username").Text = args[1];
-                    login.FindByName<Entry>("password").Text = args[2];
-                    login.FindByName<Button>("login").SendClicked();
-                });
+                TypeLogin(args[1], args[2]);
                 Thread.Sleep(500);
                 Print(Screen.WaitForPage(TimeSpan.FromSeconds(30)));
                 foreach (var alert in Forms.Alerts)
@@ -35,6 +29,15 @@ namespace LanriNia.Launcher
             }
             return 0;
         }
+
+        /// <summary>Types the user name and password into the login page shown and taps Login.</summary>
+        public static void TypeLogin(string user, string password) => Screen.OnMain(() =>
+        {
+            var login = (Views.LoginPage)Application.Current.MainPage;
+            login.FindByName<Entry>("username").Text = user;
+            login.FindByName<Entry>("password").Text = password;
+            login.FindByName<Button>("login").SendClicked();
+        });
 
         static void Print(Page page)
         {

@@ -127,28 +127,35 @@ namespace LanriNia.Server
             userRes.Merge(company);
             var now = DateTime.UtcNow;
             var devices = DevicesOf(data, user, null).ToList();
-            var entries = devices.SelectMany(d => d["entries"].Children<JObject>().Select(e =>
+            var entries = devices.SelectMany(d =>
             {
-                var columns = data["deviceTypes"].Children<JObject>().First(t => (string)t["deviceType"] == (string)d["deviceType"])["columns"]
+                var columns = data["deviceTypes"].Children<JObject>()
+                    .First(t => (string)t["companyId"] == (string)d["companyId"] && (string)t["deviceType"] == (string)d["deviceType"])["columns"]
                     .Select(c => (string)c[0]).ToList();
-                var time = now.AddMinutes(-(double)e["minutesAgo"]);
-                var row = new JObject
-                {
-                    ["ID"] = e["id"],
-                    ["Device_Id"] = d["Device_Id"],
-                    ["Device_Location"] = d["location"],
-                    ["Device_IMEI"] = d["Device_IMEI"],
-                    ["Date_Time_Stamp"] = time,
-                    ["Date_Time_Stamp_Server"] = time,
-                    ["Customer_Identity"] = e["customer"]
-                };
-                // D1 to D5 hold the counts of the type's first five columns.
-                for (int i = 0; i < 5; i++)
-                    row["D" + (i + 1)] = i < columns.Count ? (int?)e["values"][columns[i]] ?? 0 : 0;
-                return row;
-            }));
+                return d["entries"].Children<JObject>().Select(e => EntryRow(d, e, columns, now));
+            });
             var answer = new { userRes, deRes = entries, deviceRes = devices.Select(DeviceRow) };
             return Json(answer);
+        }
+
+        /// <summary>An entry as the app's DataEntry5 row.</summary>
+        static JObject EntryRow(JObject d, JObject e, List<string> columns, DateTime now)
+        {
+            var time = now.AddMinutes(-(double)e["minutesAgo"]);
+            var row = new JObject
+            {
+                ["ID"] = e["id"],
+                ["Device_Id"] = d["Device_Id"],
+                ["Device_Location"] = d["location"],
+                ["Device_IMEI"] = d["Device_IMEI"],
+                ["Date_Time_Stamp"] = time,
+                ["Date_Time_Stamp_Server"] = time,
+                ["Customer_Identity"] = e["customer"]
+            };
+            // D1 to D5 hold the counts of the type's first five columns.
+            for (int i = 0; i < 5; i++)
+                row["D" + (i + 1)] = i < columns.Count ? (int?)e["values"][columns[i]] ?? 0 : 0;
+            return row;
         }
 
         IResult SubmitUserMessage(HttpRequest request)

@@ -187,13 +187,7 @@ namespace LanriNia.Tests
 
         public static void TypeLogin(string user, string password)
         {
-            var login = Page;
-            Do(() =>
-            {
-                login.FindByName<Entry>("username").Text = user;
-                login.FindByName<Entry>("password").Text = password;
-                login.FindByName<Button>("login").SendClicked();
-            });
+            Launcher.Program.TypeLogin(user, password);
             Settle();
         }
 

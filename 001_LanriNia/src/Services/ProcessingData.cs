@@ -20,9 +20,7 @@ namespace LanriNia.Services
         /// </summary>
         public List<EntryModel> GetFilteredEntries(List<DeviceDataModel> devices, DateTime startDate, DateTime endDate)
         {
-            return devices.SelectMany(x => x.Entries ?? new List<EntryModel>())
-                .Where(x => IsInWindow(x, startDate, endDate))
-                .ToList();
+            return devices.SelectMany(x => EntriesIn(x, startDate, endDate)).ToList();
         }
 
         /// <summary>
@@ -33,7 +31,7 @@ namespace LanriNia.Services
             var list = new List<DeviceDataModel>();
             foreach (var device in devices)
             {
-                var entries = GetFilteredEntries(new List<DeviceDataModel> { device }, startDate, endDate);
+                var entries = EntriesIn(device, startDate, endDate);
                 if (entries.Count > 0)
                 {
                     list.Add(new DeviceDataModel { Device = device.Device, Location = device.Location, Entries = entries });
@@ -79,7 +77,7 @@ namespace LanriNia.Services
         public List<SummaryEntryModel> GetFilteredSummaryEntries(List<DeviceDataModel> devices, List<string> locations, DateTime startDate, DateTime endDate)
         {
             return devices.Where(x => locations.Contains(x.Location))
-                .SelectMany(device => GetFilteredEntries(new List<DeviceDataModel> { device }, startDate, endDate)
+                .SelectMany(device => EntriesIn(device, startDate, endDate)
                     .Select(x => new SummaryEntryModel
                     {
                         EntryId = x.EntryId,
@@ -107,10 +105,18 @@ namespace LanriNia.Services
             return string.Join(", ", entry.EntryVal.Where(x => x.Value > 0).Select(x => x.Key));
         }
 
-        bool IsInWindow(EntryModel entry, DateTime startDate, DateTime endDate)
+        /// <summary>
+        /// The device's entries whose local time lies from startDate to endDate, both included.
+        /// </summary>
+        List<EntryModel> EntriesIn(DeviceDataModel device, DateTime startDate, DateTime endDate)
         {
-            var time = entry.EntryTime.ToLocalTime();
-            return time >= startDate && time <= endDate;
+            return (device.Entries ?? new List<EntryModel>())
+                .Where(x =>
+                {
+                    var time = x.EntryTime.ToLocalTime();
+                    return time >= startDate && time <= endDate;
+                })
+                .ToList();
         }
     }
 }
