@@ -52,6 +52,9 @@ namespace LanriNia.Tests
             Server = ApiServer.Start(dataFile, BaseUrl);
             Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", BaseUrl);
 
+            // The tests block pool threads while they wait for the app, and the app's saves need
+            // pool threads too: without spare ones each save waits for the pool to grow.
+            ThreadPool.SetMinThreads(16, 16);
             Launcher.Program.Launch();
             Screen.WaitForPage(TimeSpan.FromSeconds(30));
         }

@@ -29,19 +29,18 @@ namespace LanriNia.Tests
         [Fact]
         public async Task FetchingWaiterPage_stores_entries_and_devices_then_opens_the_menu()
         {
-            Ui.Login();
+            // Zed's company has one device with one entry; the other company's are not sent.
+            Ui.Login("zed", "pw9");
             await new DbTable<DataEntry5>().DropTable();
             await new DbTable<Devices>().DropTable();
             Ui.Do(() => Application.Current.MainPage = new FetchingWaiterPage());
-            // Every save rebuilds its table first, so storing the entries one by one takes a while.
-            Ui.WaitUntil(() => Application.Current.MainPage is MainPage, 120);
+            Ui.WaitUntil(() => Application.Current.MainPage is MainPage, 60);
             Ui.Settle();
 
-            var entries = await new DbTable<DataEntry5>().GetTableList();
-            Assert.Equal(app.Entries.Where(e => e.Location != "Quay").Select(e => e.Id).OrderBy(i => i), entries.Select(e => e.ID).OrderBy(i => i));
-            var first = entries.Single(e => e.ID == 1);
-            Assert.Equal((1, "L01", (short)1, (short)0), (first.Device_Id, first.Device_Location, first.D1, first.D2));
-            Assert.Equal(12, (await new DbTable<Devices>().GetTableList()).Count);
+            var quay = app.Entries.Single(e => e.Location == "Quay");
+            var entry = (await new DbTable<DataEntry5>().GetTableList()).Single();
+            Assert.Equal((quay.Id, 13, "Quay", (short)0, (short)1), (entry.ID, entry.Device_Id, entry.Device_Location, entry.D1, entry.D2));
+            Assert.Equal("Quay", (await new DbTable<Devices>().GetTableList()).Single().Device_Location);
             Assert.True((await new DbTable<AppStatusModel>().GetModel(1)).DataFetched);
         }
 
