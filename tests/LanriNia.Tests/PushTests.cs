@@ -110,13 +110,15 @@ namespace LanriNia.Tests
         {
             var tokens = new DbTable<NotificationToken>();
             await tokens.DropTable();
+            // Polls read the rows as they are: GetModel rebuilds the table and would race the save.
+            string StoredToken() => tokens.GetTableList().Result.SingleOrDefault()?.DeviceToken;
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => tokens.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
+            Ui.WaitUntil(() => StoredToken() == FirebaseInstanceId.Instance.Token);
             var first = FirebaseInstanceId.Instance.Token;
 
             FirebaseInstanceId.Instance.DeleteInstanceId();
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => tokens.GetModel(1).Result?.DeviceToken == FirebaseInstanceId.Instance.Token);
+            Ui.WaitUntil(() => StoredToken() == FirebaseInstanceId.Instance.Token);
             Assert.NotEqual(first, FirebaseInstanceId.Instance.Token);
             Assert.Single(await tokens.GetTableList());
 
@@ -128,7 +130,7 @@ namespace LanriNia.Tests
         public async Task Weekreport_intent_opens_its_page_only_when_push_is_set_up()
         {
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => App.CheckNotificationPushSettings().Result);
+            Ui.WaitUntil(() => new DbTable<NotificationToken>().GetTableList().Result.Any(t => !string.IsNullOrEmpty(t.DeviceToken)));
             Ui.Login();
             Page Deliver(string channel)
             {
