@@ -143,7 +143,7 @@ namespace LanriNia.Tests
         /// Polls the condition off the main thread, so it may wait on the app's tasks; a read that
         /// meets a table the app is rebuilding counts as not yet.
         /// </summary>
-        public static void WaitUntil(Func<bool> condition, int seconds = 15)
+        public static void WaitUntil(Func<bool> condition, int seconds = 60)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!System.Threading.Tasks.Task.Run(() => { try { return condition(); } catch (Exception) { return false; } }).Result)

@@ -34,7 +34,7 @@ namespace LanriNia.Tests
             await new DbTable<DataEntry5>().DropTable();
             await new DbTable<Devices>().DropTable();
             Ui.Do(() => Application.Current.MainPage = new FetchingWaiterPage());
-            Ui.WaitUntil(() => Application.Current.MainPage is MainPage, 60);
+            Ui.WaitUntil(() => Application.Current.MainPage is MainPage);
             Ui.Settle();
 
             var quay = app.Entries.Single(e => e.Location == "Quay");
