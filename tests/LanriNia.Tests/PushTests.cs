@@ -34,6 +34,9 @@ namespace LanriNia.Tests
 
         static Task<List<StoreNotifications>> Stored() => new DbTable<StoreNotifications>().GetTableList();
 
+        /// <summary>Reads the token row as it is: GetModel rebuilds the table and would race the app's save.</summary>
+        static string StoredToken() => new DbTable<NotificationToken>().GetTableList().Result.SingleOrDefault()?.DeviceToken;
+
         [Fact]
         public async Task Message_is_stored_and_posted_on_both_sdk_branches_and_blank_is_dropped()
         {
@@ -110,8 +113,6 @@ namespace LanriNia.Tests
         {
             var tokens = new DbTable<NotificationToken>();
             await tokens.DropTable();
-            // Polls read the rows as they are: GetModel rebuilds the table and would race the save.
-            string StoredToken() => tokens.GetTableList().Result.SingleOrDefault()?.DeviceToken;
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
             Ui.WaitUntil(() => StoredToken() == FirebaseInstanceId.Instance.Token);
             var first = FirebaseInstanceId.Instance.Token;
@@ -130,7 +131,7 @@ namespace LanriNia.Tests
         public async Task Weekreport_intent_opens_its_page_only_when_push_is_set_up()
         {
             Ui.Do(() => new FirebaseTokenRefresh().OnTokenRefresh());
-            Ui.WaitUntil(() => new DbTable<NotificationToken>().GetTableList().Result.Any(t => !string.IsNullOrEmpty(t.DeviceToken)));
+            Ui.WaitUntil(() => !string.IsNullOrEmpty(StoredToken()));
             Ui.Login();
             Page Deliver(string channel)
             {
