@@ -75,10 +75,16 @@ namespace LanriNia.Tests
             var page = Ui.Open("Dashboard");
             Assert.Equal(fetched, (await new DbTable<AppStatusModel>().GetModel(1)).LastDataFetchedTime);
             Assert.Equal(3, Charts(page).Count);
+            Choose(page, "categoryButtons", "Hygiene");
 
             Ui.Tap(page.FindByName<Image>("refreshIcon"));
             Ui.Settle();
             Assert.True((await new DbTable<AppStatusModel>().GetModel(1)).LastDataFetchedTime > fetched);
+            Assert.Equal(Counts("Feedback", 28, AppFixture.FeedbackColumns), ((PieSeries)Charts(page)[0].Model.Series[0]).Slices.Select(s => (int)s.Value));
+
+            // After the refresh selects the first category, tapping the one chosen before redraws it.
+            Choose(page, "categoryButtons", "Hygiene");
+            Assert.Equal(new[] { 2, 1 }, ((PieSeries)Charts(page)[0].Model.Series[0]).Slices.Select(s => (int)s.Value));
         }
 
         [Fact]

@@ -120,6 +120,7 @@ namespace LanriNia.ViewModel
                 btnCategorySelected = value;
                 // Choosing a device-type button also sets the category the charts filter by.
                 CategorySelected = value;
+                OnPropertyChanged("BtnCategorySelected");
             }
         }
         private int duration { get; set; }
@@ -346,7 +347,7 @@ namespace LanriNia.ViewModel
             }
 
             // Throws when the cached list is empty, because only Count 1 and above are handled.
-            this.CategorySelected = mobileDataModel[0].DeviceType;
+            this.BtnCategorySelected = mobileDataModel[0].DeviceType;
 
             return true;
         }
