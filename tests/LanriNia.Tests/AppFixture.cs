@@ -44,11 +44,7 @@ namespace LanriNia.Tests
             var dataFile = Path.Combine(folder, "server.json");
             File.WriteAllText(dataFile, JsonConvert.SerializeObject(BuildData()));
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            BaseUrl = $"http://127.0.0.1:{port}";
+            BaseUrl = FreeLoopbackUrl();
             Server = ApiServer.Start(dataFile, BaseUrl);
             Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", BaseUrl);
 
@@ -59,10 +55,21 @@ namespace LanriNia.Tests
             Screen.WaitForPage(TimeSpan.FromSeconds(30));
         }
 
+        /// <summary>An address on this machine where nothing listens yet.</summary>
+        public static string FreeLoopbackUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return $"http://127.0.0.1:{port}";
+        }
+
         /// <summary>
         /// Company 1 (user ann) has Feedback devices L01 to L11, device k with k entries within
         /// the last six days and L01 one more 40 days ago, and a Hygiene device whose entries are
-        /// 20 and 21 days old. Company 2 (user zed) has one Feedback device.
+        /// 20 and 21 days old. Company 2 (user zed) has one Feedback device. Company 3 (user eve)
+        /// has no devices.
         /// </summary>
         object BuildData()
         {
@@ -99,7 +106,8 @@ namespace LanriNia.Tests
                 users = new[]
                 {
                     new { id = "7", username = "ann", password = "pw1", displayName = "Ann Lee", companyId = "1", role = "Admin" },
-                    new { id = "9", username = "zed", password = "pw9", displayName = "Zed Solo", companyId = "2", role = "User" }
+                    new { id = "9", username = "zed", password = "pw9", displayName = "Zed Solo", companyId = "2", role = "User" },
+                    new { id = "3", username = "eve", password = "pw3", displayName = "Eve New", companyId = "3", role = "User" }
                 },
                 deviceTypes = new object[]
                 {

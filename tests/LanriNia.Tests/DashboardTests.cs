@@ -85,6 +85,36 @@ namespace LanriNia.Tests
             // After the refresh selects the first category, tapping the one chosen before redraws it.
             Choose(page, "categoryButtons", "Hygiene");
             Assert.Equal(new[] { 2, 1 }, ((PieSeries)Charts(page)[0].Model.Series[0]).Slices.Select(s => (int)s.Value));
+
+            // A refresh that cannot reach the server keeps the stored charts and records no fetch.
+            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
+            try
+            {
+                Ui.Tap(page.FindByName<Image>("refreshIcon"));
+                Ui.Settle();
+            }
+            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            var status = await new DbTable<AppStatusModel>().GetModel(1);
+            Assert.False(Ui.Get(() => ((DashboardViewModel)page.BindingContext).ShowPopup) || status.FetchingStarted || status.DataFetched);
+            Assert.Equal(3, Charts(page).Count);
+
+            // Data fetched on the same weekday a week before is fetched again.
+            status.LastDataFetchedTime = DateTime.Now.AddDays(-7);
+            status.DataFetched = true;
+            await new DbTable<AppStatusModel>().SaveModal(status);
+            App.dataFetched = false;
+            Ui.Open("Devices");
+            Ui.Open("Dashboard");
+            Assert.True((await new DbTable<AppStatusModel>().GetModel(1)).LastDataFetchedTime > DateTime.Now.AddDays(-1));
+        }
+
+        [Fact]
+        public void A_company_without_devices_sees_no_data_on_dashboard_devices_and_summary()
+        {
+            Ui.Login("eve", "pw3");
+            Assert.Contains("No data available for the selected period", Ui.Texts(Ui.Shown));
+            foreach (var title in new[] { "Devices", "Summary" })
+                Assert.DoesNotContain("Processing...", Ui.Texts(Ui.Open(title)));
         }
 
         [Fact]
@@ -110,6 +140,10 @@ namespace LanriNia.Tests
             Assert.False(Ui.Get(() => ((DashboardViewModel)page.BindingContext).IsDataAvailable));
             Assert.Contains("No data available for the selected period", Ui.Texts(page));
             Assert.DoesNotContain("Overall Summary", Ui.Texts(page));
+
+            // A category the view model sets shows as the only chosen button.
+            Ui.Do(() => ((DashboardViewModel)page.BindingContext).BtnCategorySelected = "Feedback");
+            Assert.Equal(new[] { "Feedback" }, Ui.All<MB_RadioButton>(page.FindByName<RadioButtonsLayout>("categoryButtons")).Where(b => b.IsSelected).Select(b => b.Value));
         }
     }
 }

@@ -66,13 +66,17 @@ namespace LanriNia.Tests
             Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl + "/missing");
             try { Submit("Server down"); }
             finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
+            try { Submit("Server down"); }
+            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
             Ui.Do(() => SecureStorage.SetAsync("UserId", "7"));
 
             Assert.Equal(new[]
             {
                 ("Input Error!", "Input should not be empty"), ("Connectivity Error!", "No network Connection"),
                 ("Success!", "Submitted Successfully! We will get back to you shortly!"),
-                ("Error!", "Unknown user, please log in again"), ("Server Error!", "Servor Error!! Will try later!!")
+                ("Error!", "Unknown user, please log in again"), ("Server Error!", "Servor Error!! Will try later!!"),
+                ("Server Error!", "Servor Error!! Will try later!!")
             }, Ui.Alerts.Select(a => (a.Title, a.Message)));
             Assert.Equal("Server down", Ui.Get(() => editor.Text));
             Assert.DoesNotContain(app.Server.Messages, m => m.Message == "From a stranger");

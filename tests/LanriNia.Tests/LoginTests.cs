@@ -43,8 +43,11 @@ namespace LanriNia.Tests
             System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl + "/missing");
             try { Ui.TypeLogin("ann", "pw1"); }
             finally { System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
+            try { Ui.TypeLogin("ann", "pw1"); }
+            finally { System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
 
-            Assert.Equal(new[] { ("Invalid Credentials", "Invalid username or password"), ("Invalid Credentials", "Login Error") },
+            Assert.Equal(new[] { ("Invalid Credentials", "Invalid username or password"), ("Invalid Credentials", "Login Error"), ("Invalid Credentials", "Login Error") },
                 Ui.Alerts.Select(a => (a.Title, a.Message)));
             Assert.IsType<LoginPage>(Ui.Page);
             Assert.Null(await SecureStorage.GetAsync("UserId"));

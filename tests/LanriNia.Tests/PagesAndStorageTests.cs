@@ -86,6 +86,9 @@ namespace LanriNia.Tests
             Assert.Equal(new[] { "b", "c" }, (await table.GetTableList()).Select(r => r.Version).OrderBy(v => v));
             await table.DropTable();
             Assert.Empty(await table.GetTableList());
+            // Saves that run at once each keep their row.
+            await Task.WhenAll(Enumerable.Range(1, 8).Select(k => new DbTable<TestModel>().SaveModal(new TestModel { KeyId2 = k })));
+            Assert.Equal(8, (await table.GetTableList()).Count);
 
             var status = new DbTable<AppStatusModel>();
             var before = (await status.GetTableList()).Count;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LanriNia.APIModels;
 using LanriNia.Helper;
@@ -83,6 +84,15 @@ namespace LanriNia.Tests
                 (DateTime.Today.AddDays(-2), DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59))
             }, forward.Select(r => (r.EndDate, r.StartDate)));
             Assert.Empty(ChartDateRangeHelper.GetDateRange(DateTime.Today, 1));
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Equal(back.Select(r => (r.StartDate, r.EndDate)), ChartDateRangeHelper.GetDateRange(4, 2).Select(r => (r.StartDate, r.EndDate)));
+                Assert.Equal(forward.Select(r => (r.StartDate, r.EndDate)), ChartDateRangeHelper.GetDateRange(DateTime.Today.AddDays(-6), 3).Select(r => (r.StartDate, r.EndDate)));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     }
 }

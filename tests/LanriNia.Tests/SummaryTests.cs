@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LanriNia.CustomControls;
 using LanriNia.Models;
@@ -51,6 +52,19 @@ namespace LanriNia.Tests
         }
 
         [Fact]
+        public void Totals_are_the_same_under_a_non_gregorian_calendar()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var (_, vm) = OpenSummary();
+                Assert.Equal(Days(Feedback(DateTime.Now.AddDays(-30))), Shown(vm));
+            }
+            finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
+        }
+
+        [Fact]
         public void Unticked_locations_and_moved_dates_narrow_the_totals()
         {
             var (page, vm) = OpenSummary();
@@ -79,6 +93,12 @@ namespace LanriNia.Tests
             Ui.Do(() => page.FindByName<DatePicker>("fromDatePicker").Date = DateTime.Today.AddDays(-2));
             Ui.Settle();
             Assert.Equal(Days(Feedback(DateTime.Today.AddDays(-2))), Shown(vm));
+
+            // An option given unticked starts out of Value, and ticking it adds it once.
+            var layout = Ui.Get(() => new CheckboxLayout { Options = new List<SelectListItem> { new SelectListItem { Value = "a", IsSelected = true }, new SelectListItem { Value = "b" } } });
+            Assert.Equal(new[] { "a" }, layout.Value);
+            Ui.Tap(Ui.Find<MB_CheckBoxButton>(layout, b => b.Value == "b"));
+            Assert.Equal(new[] { "a", "b" }, layout.Value);
         }
 
         [Fact]

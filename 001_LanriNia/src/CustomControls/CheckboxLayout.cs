@@ -12,11 +12,11 @@ namespace LanriNia.CustomControls
 		}
 
 		/// <summary>
-		/// The default list is one shared instance for every CheckboxLayout that never gets its own
-		/// Value. TwoWay lets selections flow back to the bound list.
+		/// Each CheckboxLayout that never gets its own Value has a default list of its own. TwoWay
+		/// lets selections flow back to the bound list.
 		/// </summary>
 		public static readonly BindableProperty ValueProperty =
-		   BindableProperty.Create("Value", typeof(List<string>), typeof(CheckboxLayout), new List<string>(), propertyChanged: ValuePropertyChanged,defaultBindingMode:BindingMode.TwoWay);
+		   BindableProperty.Create("Value", typeof(List<string>), typeof(CheckboxLayout), null, propertyChanged: ValuePropertyChanged,defaultBindingMode:BindingMode.TwoWay, defaultValueCreator: bindable => new List<string>());
 	
 		public List<string> Value
 		{
@@ -150,9 +150,10 @@ namespace LanriNia.CustomControls
 
                         })
                     };
-                    // Every option's value is added whatever its IsSelected, so Value starts out
-                    // as the full list.
-                    control.Value.Add(item.Value);
+                    // Value starts out as the selected options, so checking an unselected one
+                    // later adds it once.
+                    if (item.IsSelected)
+                        control.Value.Add(item.Value);
                     control.Children.Add(checkBoxButton);
                 }
             }

@@ -28,7 +28,10 @@ namespace LanriNia.CustomControls
         {
             var control = bindable as RadioButtonsLayout;
             if (control != null)
-                control.Value = (string)newValue;
+                // The button holding the new value shows selected and the others clear, so a value
+                // set by the bound source shows as the choice.
+                foreach (MB_RadioButton child in control.Children)
+                    child.IsSelected = child.Value == (string)newValue;
         }
         #endregion
 

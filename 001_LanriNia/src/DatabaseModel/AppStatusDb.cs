@@ -48,7 +48,7 @@ namespace LanriNia.DatabaseModel
         /// <returns></returns>
         public Task<AppStatusModel> GetAppStatus(int id)
         {
-            // Gives null when no row has this Id.
+            // Gives null when no row has this Key.
             return database.Table<AppStatusModel>().Where(x => x.Key == id).FirstOrDefaultAsync();
         }
 
@@ -62,8 +62,8 @@ namespace LanriNia.DatabaseModel
             //Get the record from table if exist else insert it.
             var chartDataFetchRecord = await database.Table<AppStatusModel>().Where(x => x.Key == model.Key).FirstOrDefaultAsync();
 
-            // The lookup is by Id, so a model with an unsaved Id is inserted as a new row instead
-            // of updating one.
+            // The lookup is by Key, so a model whose Key is not stored yet is inserted as a new row
+            // instead of updating one.
             if (chartDataFetchRecord == null)
             {
                 // Both branches return the number of rows affected, not the row key.

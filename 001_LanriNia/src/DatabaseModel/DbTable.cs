@@ -30,7 +30,9 @@ namespace LanriNia.DatabaseModel
 
         private void InitializeConn()
         {
-            db = new SQLiteAsyncConnection(path, true);
+            // Without FullMutex the shared connection takes its own lock for each query, which a
+            // transaction holds to its end, so MigrateTable runs alone.
+            db = new SQLiteAsyncConnection(path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, true);
         }
         /// <summary>
         /// Initializes the table.
@@ -116,11 +118,16 @@ namespace LanriNia.DatabaseModel
         public async Task<bool> MigrateTable()
         {
             // Rows must be read before the drop, or they are lost. The table is then recreated
-            // from T's current shape and the rows are reinserted, so the columns follow T.
-            var model = await GetTableList();
-            await DropTable();
-            Initialize();
-            await SaveAllModal(model);
+            // from T's current shape and the rows are reinserted, so the columns follow T. All of
+            // it is one transaction: a failed reinsert rolls back to the old rows, and other
+            // queries see the rows as they were before or after it, never the empty table.
+            await db.RunInTransactionAsync(conn =>
+            {
+                var model = conn.Table<T>().ToList();
+                conn.DropTable<T>();
+                conn.CreateTable<T>();
+                conn.InsertAll(model);
+            });
             return true;
         }
 

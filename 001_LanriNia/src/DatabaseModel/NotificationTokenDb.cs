@@ -34,7 +34,7 @@ namespace LanriNia.DatabaseModel
 
 		public async Task<int> SaveFetchStatus(NotificationToken model)
         {
-            // Upsert on Id, which returns Key: inserts when that Key is absent and otherwise
+            // Upsert on Key: inserts when that Key is absent and otherwise
             // replaces the stored token.
             if (await database.Table<NotificationToken>().Where(x => x.Key == model.Key).FirstOrDefaultAsync() == null)
             {

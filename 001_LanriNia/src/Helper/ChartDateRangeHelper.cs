@@ -31,7 +31,7 @@ namespace LanriNia.Helper
                 //Get the start date parsed as 11:59 PM because the api take it as of start of the day. So if new day starts with 12:00AM then previous day records get's included
                 var startDate =
                     DateTime.ParseExact(
-                        DateTime.Today.AddDays(-i).ToString("dd-MM-yyyy") + " 11:59:59:PM",
+                        DateTime.Today.AddDays(-i).ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 11:59:59:PM",
                         "dd-MM-yyyy hh:mm:ss:tt",
                         System.Globalization.CultureInfo.InvariantCulture);
 
@@ -65,14 +65,14 @@ namespace LanriNia.Helper
                 // from Jan 4, so windows never overlap.
                 var endDate =
                         DateTime.ParseExact(
-                            date.AddDays(dateRangeDiff).ToString("dd-MM-yyyy") + " 11:59:59:PM",
+                            date.AddDays(dateRangeDiff).ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 11:59:59:PM",
                             "dd-MM-yyyy hh:mm:ss:tt",
                             System.Globalization.CultureInfo.InvariantCulture);
                      // The window begins the day after date at midnight, Jan 2 00:00:00 in the
                      // example, so date itself is excluded.
                      var startDateRange =
                         DateTime.ParseExact(
-                            date.AddDays(1).ToString("dd-MM-yyyy") + " 00:00:00:AM",
+                            date.AddDays(1).ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 00:00:00:AM",
                             "dd-MM-yyyy hh:mm:ss:tt",
                             System.Globalization.CultureInfo.InvariantCulture);
                 // StartDate receives the later bound and EndDate the earlier one, matching the

@@ -330,7 +330,7 @@ namespace LanriNia.ViewModel
                 return true;
 
             var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>(fetchedData[0].Data);
-            if (mobileDataModel.Count() == 1)
+            if (mobileDataModel.Count() <= 1)
                 this.ShowBtnCategory = false;
 
             if (mobileDataModel.Count() > 1)
@@ -346,8 +346,8 @@ namespace LanriNia.ViewModel
                 this.BtnCategoryOptions = model;
             }
 
-            // Throws when the cached list is empty, because only Count 1 and above are handled.
-            this.BtnCategorySelected = mobileDataModel[0].DeviceType;
+            // An empty list leaves no category, and the charts show that no data is available.
+            this.BtnCategorySelected = mobileDataModel.FirstOrDefault()?.DeviceType ?? string.Empty;
 
             return true;
         }
@@ -388,8 +388,17 @@ namespace LanriNia.ViewModel
                });
 
 
-            var client = new HttpClient();
-            var response = await client.PostAsync($"{App.BaseUrl}/Api/FetchData", formContent);
+            using var client = new HttpClient();
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync($"{App.BaseUrl}/Api/FetchData", formContent);
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                // An unreachable server or a timeout is handled like a failed response below.
+                response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
+            }
             if (response.IsSuccessStatusCode)
             {
                 var resdata = await response.Content.ReadAsStringAsync();
@@ -450,7 +459,7 @@ namespace LanriNia.ViewModel
             }
 
             var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>(fetchedData[0].Data);
-            if (string.IsNullOrEmpty(CategorySelected))
+            if (string.IsNullOrEmpty(CategorySelected) && mobileDataModel.Count > 0)
             {
                 CategorySelected = mobileDataModel[0].DeviceType;
                 // Returns without drawing; the charts appear on the next call.

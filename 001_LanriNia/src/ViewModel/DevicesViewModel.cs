@@ -224,8 +224,8 @@ namespace LanriNia.ViewModel
                 BtnCategoryOptions = list;
             }
 
-            // Defaults to the first type, which assumes the cached list is not empty.
-            CategorySelected = DmList[0].DeviceType;
+            // Defaults to the first type; with no types there is no category.
+            CategorySelected = DmList.FirstOrDefault()?.DeviceType ?? String.Empty;
 
 
             return true;
@@ -244,10 +244,9 @@ namespace LanriNia.ViewModel
             var DmList = JsonConvert.DeserializeObject<List<MobileDataModel>>
                 (listFetchedData[0].Data);
 
-            // Matches the category case-insensitively; with no matching type FirstOrDefault gives
-            // null and reading Devices throws.
+            // Matches the category case-insensitively; with no matching type the list is empty.
             var devicesDmList = DmList.Where(x => x.DeviceType.ToLower() == CategorySelected.ToLower())
-                .FirstOrDefault().Devices;
+                .FirstOrDefault()?.Devices ?? new List<DeviceDataModel>();
             
 
             foreach (var item in devicesDmList)

@@ -181,9 +181,18 @@ namespace LanriNia.ViewModel
                         new KeyValuePair<string, string>("Json", json),
                     });
 
-            HttpClient httpClient = new HttpClient();
-            var httpResponseMessage = await httpClient.PostAsync(
+            using HttpClient httpClient = new HttpClient();
+            HttpResponseMessage httpResponseMessage;
+            try
+            {
+                httpResponseMessage = await httpClient.PostAsync(
                                     App.BaseUrl + "/api/validatemobileuser", data);
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                // An unreachable server or a timeout is answered like an error status below.
+                httpResponseMessage = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
+            }
 
             bool isValid = false;
             LoginJsonResponse loginres;

@@ -450,9 +450,9 @@ namespace LanriNia.ViewModel
                 BtnCategoryOptions = _btnCategoryOptions;
             }
 
-            // Runs for any non-empty list, so a single category is still selected even though its
-            // button is hidden. An empty list throws here.
-            CategorySelected = serializedData[0].DeviceType;
+            // Runs for any list, so a single category is still selected even though its button is
+            // hidden. An empty list leaves no category.
+            CategorySelected = serializedData.FirstOrDefault()?.DeviceType ?? string.Empty;
 
             return true;
         }
@@ -470,7 +470,7 @@ namespace LanriNia.ViewModel
 
             // With no category chosen, this only records the first device type and returns without
             // building the list, so a caller must run it again to see data.
-            if (string.IsNullOrEmpty(this.CategorySelected))
+            if (string.IsNullOrEmpty(this.CategorySelected) && serializedData.Count > 0)
             {
                 this.CategorySelected = serializedData[0].DeviceType;
                 return true;
@@ -488,14 +488,14 @@ namespace LanriNia.ViewModel
             var locations = LocationSelected;
 
             // The date is formatted then reparsed with a fixed pattern so the range starts at
-            // 00:00:00 on FromDate regardless of the time part; the invariant culture keeps
-            // "AM"/"PM" parsing independent of device locale. Example: FromDate 14:30 on
-            // 05-03-2024 becomes 05-03-2024 00:00:00.
-            DateTime StartDateTime = DateTime.ParseExact(FromDate.ToString("dd-MM-yyyy") + " 00:00:00:AM", "dd-MM-yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
+            // 00:00:00 on FromDate regardless of the time part; the invariant culture on both
+            // sides keeps the Gregorian year and "AM"/"PM" independent of device locale.
+            // Example: FromDate 14:30 on 05-03-2024 becomes 05-03-2024 00:00:00.
+            DateTime StartDateTime = DateTime.ParseExact(FromDate.ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 00:00:00:AM", "dd-MM-yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
             // "11:59:59:PM" with the 12-hour "hh" pattern parses to 23:59:59, so the range covers
             // the whole of ToDate. Entries in the final second fraction after 23:59:59 fall
             // outside.
-            DateTime EndDateTime = DateTime.ParseExact(ToDate.ToString("dd-MM-yyyy") + " 11:59:59:PM", "dd-MM-yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime EndDateTime = DateTime.ParseExact(ToDate.ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 11:59:59:PM", "dd-MM-yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
 
             var devices = IspDetails.Devices;
             var summaryObject = processingData.GetFilteredSummaryEntries(devices, locations, StartDateTime, EndDateTime); // Summary Data

@@ -43,8 +43,17 @@ namespace LanriNia.Views
                 new KeyValuePair<string,string>("UserId",userid),
                 new KeyValuePair<string,string>("message",editor.Text),
             });
-            var httpclient = new HttpClient();
-            var responseMessage = await httpclient.PostAsync(App.BaseUrl + "/api/submitusermessage", formContent);
+            using var httpclient = new HttpClient();
+            HttpResponseMessage responseMessage;
+            try
+            {
+                responseMessage = await httpclient.PostAsync(App.BaseUrl + "/api/submitusermessage", formContent);
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is System.Threading.Tasks.TaskCanceledException)
+            {
+                // An unreachable server or a timeout is answered like an error status below.
+                responseMessage = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
+            }
             if(responseMessage.IsSuccessStatusCode)
             {
                 var response = JsonConvert.DeserializeObject<MessageResponse>(await responseMessage.Content.ReadAsStringAsync());
@@ -81,12 +90,13 @@ namespace LanriNia.Views
             try
             {
                 DbTable<UserTable> userTable = new DbTable<UserTable>();
-                // Reads the record with key 1 so its Displayname can sign the mail body.
+                // Reads the record with key 1 so its Displayname can sign the mail body; without one
+                // the body is left unsigned.
                 UserTable profileTable = await userTable.GetModel(1);
                 var message = new EmailMessage
                 {
                     Subject = "Queries/Suggestions/Feedbacks",
-                    Body = "Hello Cyvilix, \n\n\n Thanks,\n"+profileTable.Displayname+".",
+                    Body = "Hello Cyvilix, \n\n\n Thanks,\n"+profileTable?.Displayname+".",
                     To = { "support@helpdesk.example" }
                 };
                 // Devices without mail support throw FeatureNotSupportedException here, which the
