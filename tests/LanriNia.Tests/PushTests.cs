@@ -29,8 +29,8 @@ namespace LanriNia.Tests
         /// <summary>The running service: Android keeps one instance while it delivers messages.</summary>
         static readonly FirebaseNotificationService service = Ui.Get(() => new FirebaseNotificationService());
 
-        static void Receive(string message, string type) => Ui.Do(() =>
-            service.OnMessageReceived(new RemoteMessage("server", new Dictionary<string, string> { ["Message"] = message, ["Type"] = type })));
+        static void Receive(string message, string type, FirebaseNotificationService by = null) => Ui.Do(() =>
+            (by ?? service).OnMessageReceived(new RemoteMessage("server", new Dictionary<string, string> { ["Message"] = message, ["Type"] = type })));
 
         static Task<List<StoreNotifications>> Stored() => new DbTable<StoreNotifications>().GetTableList();
 
@@ -62,6 +62,13 @@ namespace LanriNia.Tests
             Assert.Equal(NotificationImportance.High, NotificationManager.FromContext(null).GetNotificationChannel("com.lanrinia.droid").Importance);
             Assert.Equal("Door open", oreo.ContentIntent.Intent.Extras.GetString("Message", null));
             Assert.Equal(2, Posted().Length);
+
+            // The system recreates the service between messages; each notification still stays.
+            Receive("Window open", "alert", Ui.Get(() => new FirebaseNotificationService()));
+            Ui.WaitUntil(() => Posted().Length == 3);
+            Receive("Gate open", "alert", Ui.Get(() => new FirebaseNotificationService()));
+            Ui.WaitUntil(() => Posted().Length == 4, 10);
+            Assert.Equal(new[] { "Location - L01\nAll good", "Door open", "Window open", "Gate open" }, Posted().Select(p => p.Notification.ContentIntent.Intent.Extras.GetString("Message", null)));
         }
 
         [Fact]

@@ -21,10 +21,10 @@ namespace LanriNia.Droid.Services
         const string TAG = "FirebaseNotificationService";
         const string CYVILIX_KEY = "CyviLixKey";
 
-        // Serves as both the pending-intent request code and the notification id. It is raised
-        // after each notify so notifications stay separate. It is an instance field, so it starts
-        // again at 100 whenever the service is recreated.
-        int BUILDER_ID = 100;
+        // Serves as both the pending-intent request code and the notification id. Each
+        // notification takes the next one so notifications stay separate. It is static, so a
+        // recreated service goes on from the last id.
+        static int BUILDER_ID = 100;
         public override void OnMessageReceived(RemoteMessage message)
         {
             Log.Debug(TAG, "From: " + message.From);
@@ -51,9 +51,18 @@ namespace LanriNia.Droid.Services
                 DateTime = DateTime.Now.ToLocalTime(),
                 MessageType = messageType
             };
-            // The message is stored before the notification is built. If saving throws, no
-            // notification is shown.
-            await dbTable.SaveModal(notification);
+            // The message is stored before the notification is built. If saving throws, this
+            // notification is skipped.
+            try
+            {
+                await dbTable.SaveModal(notification);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            // Taken in one step, so two messages whose saves finish together get their own ids.
+            int builderId = System.Threading.Interlocked.Increment(ref BUILDER_ID) - 1;
             var intent = new Intent(BaseContext, typeof(MainActivity));
 
             intent.SetAction("cyvilixNotification");
@@ -61,7 +70,7 @@ namespace LanriNia.Droid.Services
             // A distinct request code per notification keeps each pending intent's "Message"
             // extra. With a shared code, UpdateCurrent would overwrite the extra of the earlier
             // matching intent.
-            var pendingIntent = PendingIntent.GetActivity(BaseContext, BUILDER_ID, intent, PendingIntentFlags.UpdateCurrent);
+            var pendingIntent = PendingIntent.GetActivity(BaseContext, builderId, intent, PendingIntentFlags.UpdateCurrent);
             using (NotificationManager notificationManager = NotificationManager.FromContext(this.BaseContext))
             {
                 NotificationCompat.Builder builder;
@@ -108,11 +117,9 @@ namespace LanriNia.Droid.Services
                         .SetGroupSummary(true);
                 }
 
-                // The tag together with BUILDER_ID identifies the notification. Reusing the same
+                // The tag together with builderId identifies the notification. Reusing the same
                 // pair replaces the earlier notification.
-                notificationManager.Notify("CyviLix", BUILDER_ID, builder.Build());
-
-                BUILDER_ID += 1;
+                notificationManager.Notify("CyviLix", builderId, builder.Build());
             }
         }
     }
