@@ -161,6 +161,15 @@ namespace LanriNia.Tests
             }
         }
 
+        /// <summary>Runs the act with the app pointed at another API address, then points it back.</summary>
+        public static void WithBaseUrl(string url, Action act)
+        {
+            var before = Environment.GetEnvironmentVariable("LANRINIA_BASE_URL");
+            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", url);
+            try { act(); }
+            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", before); }
+        }
+
         public static void Tap(View view) => Do(() =>
         {
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())

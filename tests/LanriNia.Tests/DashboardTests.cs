@@ -87,13 +87,11 @@ namespace LanriNia.Tests
             Assert.Equal(new[] { 2, 1 }, ((PieSeries)Charts(page)[0].Model.Series[0]).Slices.Select(s => (int)s.Value));
 
             // A refresh that cannot reach the server keeps the stored charts and records no fetch.
-            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
-            try
+            Ui.WithBaseUrl(AppFixture.FreeLoopbackUrl(), () =>
             {
                 Ui.Tap(page.FindByName<Image>("refreshIcon"));
                 Ui.Settle();
-            }
-            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            });
             var status = await new DbTable<AppStatusModel>().GetModel(1);
             Assert.False(Ui.Get(() => ((DashboardViewModel)page.BindingContext).ShowPopup) || status.FetchingStarted || status.DataFetched);
             Assert.Equal(3, Charts(page).Count);

@@ -63,12 +63,8 @@ namespace LanriNia.Tests
 
             Ui.Do(() => SecureStorage.SetAsync("UserId", "999"));
             Submit("From a stranger");
-            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl + "/missing");
-            try { Submit("Server down"); }
-            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
-            Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
-            try { Submit("Server down"); }
-            finally { Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            Ui.WithBaseUrl(app.BaseUrl + "/missing", () => Submit("Server down"));
+            Ui.WithBaseUrl(AppFixture.FreeLoopbackUrl(), () => Submit("Server down"));
             Ui.Do(() => SecureStorage.SetAsync("UserId", "7"));
 
             Assert.Equal(new[]

@@ -40,12 +40,8 @@ namespace LanriNia.Tests
             Ui.Logout();
             Ui.ClearAlerts();
             Ui.TypeLogin("ann", "wrong");
-            System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl + "/missing");
-            try { Ui.TypeLogin("ann", "pw1"); }
-            finally { System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
-            System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", AppFixture.FreeLoopbackUrl());
-            try { Ui.TypeLogin("ann", "pw1"); }
-            finally { System.Environment.SetEnvironmentVariable("LANRINIA_BASE_URL", app.BaseUrl); }
+            Ui.WithBaseUrl(app.BaseUrl + "/missing", () => Ui.TypeLogin("ann", "pw1"));
+            Ui.WithBaseUrl(AppFixture.FreeLoopbackUrl(), () => Ui.TypeLogin("ann", "pw1"));
 
             Assert.Equal(new[] { ("Invalid Credentials", "Invalid username or password"), ("Invalid Credentials", "Login Error"), ("Invalid Credentials", "Login Error") },
                 Ui.Alerts.Select(a => (a.Title, a.Message)));

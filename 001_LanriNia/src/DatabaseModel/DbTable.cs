@@ -149,8 +149,7 @@ namespace LanriNia.DatabaseModel
 		}
 
         /// <summary>
-        /// Uses db without a null check. MigrateTable calls this only after Initialize has created
-        /// it.
+        /// Uses db without a null check; the constructor has already opened it.
         /// </summary>
         public async Task<int> SaveAllModal(List<T> modalList){
             return await db.InsertAllAsync(modalList);
