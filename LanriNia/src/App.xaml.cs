@@ -97,7 +97,7 @@ namespace LanriNia {
         private async void OnAppStart () {
             // Migration is awaited before any table is read or written, so the status row below is
             // saved against the current schema.
-            await MigrationService.DBMigrtionController();
+            await MigrationService.DBMigrationController();
 
             // A non-empty stored UserId is taken as a signed-in user; a missing or empty value
             // leads to the login path.

@@ -92,7 +92,7 @@ namespace LanriNia.Tests
 
             var status = new DbTable<AppStatusModel>();
             var before = (await status.GetTableList()).Count;
-            await MigrationService.DBMigrtionController();
+            await MigrationService.DBMigrationController();
             Assert.Equal(before, (await status.GetTableList()).Count);
         }
 

@@ -8,7 +8,7 @@ namespace LanriNia.Services
     /// </summary>
     public class MigrationService
     {
-        public static async Task DBMigrtionController()
+        public static async Task DBMigrationController()
         {
             await new DbTable<AppStatusModel>().MigrateTable();
             await new DbTable<FetchedData>().MigrateTable();

@@ -25,17 +25,17 @@ namespace LanriNia.ViewModel
 {
     public class DashboardViewModel : Base_VM
     {
-        private bool isDataAavailable { get; set; } = true;
+        private bool isDataAvailable { get; set; } = true;
 
         public bool IsDataAvailable
         {
-            get { return isDataAavailable; }
+            get { return isDataAvailable; }
             set
             {
-                if (isDataAavailable == value)
+                if (isDataAvailable == value)
                     return;
 
-                isDataAavailable = value;
+                isDataAvailable = value;
                 OnPropertyChanged("IsDataAvailable");
             }
         }
@@ -545,13 +545,13 @@ namespace LanriNia.ViewModel
 
             myModel.Series.Add(pieSeries);
 
-            var plotView1 = new PlotView
+            var plotView = new PlotView
             {
                 Model = myModel
             };
-            plotView1.VerticalOptions = LayoutOptions.Fill;
-            plotView1.HorizontalOptions = LayoutOptions.Fill;
-            return plotView1;
+            plotView.VerticalOptions = LayoutOptions.Fill;
+            plotView.HorizontalOptions = LayoutOptions.Fill;
+            return plotView;
 
 
         }
@@ -649,22 +649,22 @@ namespace LanriNia.ViewModel
                 // Device_Id has to be unique in filteredData, since Add throws on a duplicate key.
                 deviceIdEntryCount.Add(element.Device.Device_Id, element.Entries.Count);
             }
-            var temp = deviceIdEntryCount.OrderByDescending(x => x.Value).ToList();
-            List<KeyValuePair<int, int>> temp1;
+            var devicesByEntryCount = deviceIdEntryCount.OrderByDescending(x => x.Value).ToList();
+            List<KeyValuePair<int, int>> topDevices;
             // Keeps only the 10 devices with the most entries.
             if (deviceIdEntryCount.Count > 10)
             {
-                temp1 = temp.Take(10).ToList();
+                topDevices = devicesByEntryCount.Take(10).ToList();
             }
             else
-                temp1 = temp;
+                topDevices = devicesByEntryCount;
             // A left category axis draws its first item at the bottom, so reversing puts the
             // busiest device on top.
-            temp1.Reverse();
+            topDevices.Reverse();
             var entriesColumnData = new List<int[]>();
 
 
-            foreach (var element in temp1)
+            foreach (var element in topDevices)
             {
                 var deviceId = element.Key;
 

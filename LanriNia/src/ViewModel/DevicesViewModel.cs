@@ -200,20 +200,20 @@ namespace LanriNia.ViewModel
             {
                 return true;
             }
-            var DmList = JsonConvert.DeserializeObject<List<MobileDataModel>>
+            var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>
                 (listFetchedData[0].Data);
 
-            if(DmList.Count() == 1)
+            if(mobileDataModel.Count() == 1)
             {
                 ShowBtnCategory = false;
             }
 
             // Options appear only when there are several device types, with the first one
             // preselected.
-            if(DmList.Count() > 1)
+            if(mobileDataModel.Count() > 1)
             {
                 ShowBtnCategory = true;
-                List<string> items = DmList.Select(x => x.DeviceType).ToList();
+                List<string> items = mobileDataModel.Select(x => x.DeviceType).ToList();
 
                 List<SelectListItem> list = new List<SelectListItem>();
                 foreach (var item in items)
@@ -225,7 +225,7 @@ namespace LanriNia.ViewModel
             }
 
             // Defaults to the first type; with no types there is no category.
-            CategorySelected = DmList.FirstOrDefault()?.DeviceType ?? String.Empty;
+            CategorySelected = mobileDataModel.FirstOrDefault()?.DeviceType ?? String.Empty;
 
 
             return true;
@@ -241,15 +241,15 @@ namespace LanriNia.ViewModel
             {
                 return true;
             }
-            var DmList = JsonConvert.DeserializeObject<List<MobileDataModel>>
+            var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>
                 (listFetchedData[0].Data);
 
             // Matches the category case-insensitively; with no matching type the list is empty.
-            var devicesDmList = DmList.Where(x => x.DeviceType.ToLower() == CategorySelected.ToLower())
+            var devices = mobileDataModel.Where(x => x.DeviceType.ToLower() == CategorySelected.ToLower())
                 .FirstOrDefault()?.Devices ?? new List<DeviceDataModel>();
             
 
-            foreach (var item in devicesDmList)
+            foreach (var item in devices)
             {
                 // Dates are shown in local time, such as "Mar 05 2024".
                 DeviceListValue deviceValue = new DeviceListValue

@@ -150,11 +150,11 @@ namespace LanriNia.ViewModel
             }
 
             // The notification token is read from row key 1; when absent the request sends "NA".
-            var item_notification_report = await notificationDb.GetModel(1);
+            var notificationToken = await notificationDb.GetModel(1);
             string notificationDeviceToken = "NA";
-            if(item_notification_report != null)
+            if(notificationToken != null)
             {
-                notificationDeviceToken = item_notification_report.DeviceToken;
+                notificationDeviceToken = notificationToken.DeviceToken;
             }
             
 

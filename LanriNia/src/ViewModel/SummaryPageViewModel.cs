@@ -395,19 +395,19 @@ namespace LanriNia.ViewModel
 
             // Only the first stored row is read; it holds the whole serialized device list as
             // JSON.
-            var serializedData = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
+            var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
             // Category matching is case-insensitive; a null DeviceType in the stored data throws
             // here.
-            var IspDetails = serializedData.Where(x => x.DeviceType.ToLower() == this.CategorySelected.ToLower()).FirstOrDefault();
+            var selectedCategoryData = mobileDataModel.Where(x => x.DeviceType.ToLower() == this.CategorySelected.ToLower()).FirstOrDefault();
 
-            if (IspDetails == null)
+            if (selectedCategoryData == null)
             {
                 return true;
             }
 
             List<SelectListItem> _locationOptions = new List<SelectListItem>();
 
-            foreach (var item in IspDetails.Devices)
+            foreach (var item in selectedCategoryData.Devices)
             {
                 // Every location starts selected, so a fresh category shows all its locations.
                 _locationOptions.Add(new SelectListItem { IsSelected = true, Text = item.Location, Value = item.Location });
@@ -426,21 +426,21 @@ namespace LanriNia.ViewModel
                 return true;
             }
 
-            var serializedData = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
+            var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
 
             // ShowBtnCategory is left unchanged when the list is empty.
-            if (serializedData.Count() == 1)
+            if (mobileDataModel.Count() == 1)
             {
                 ShowBtnCategory = false;
             }
 
-            if (serializedData.Count() > 1)
+            if (mobileDataModel.Count() > 1)
             {
                 ShowBtnCategory = true;
-                var ispList = serializedData.Select(x => x.DeviceType).ToList();
+                var deviceTypes = mobileDataModel.Select(x => x.DeviceType).ToList();
                 List<SelectListItem> _btnCategoryOptions = new List<SelectListItem>();
 
-                foreach (var item in ispList)
+                foreach (var item in deviceTypes)
                 {
                     _btnCategoryOptions.Add(new SelectListItem { Text = item, Value = item });
                 }
@@ -452,7 +452,7 @@ namespace LanriNia.ViewModel
 
             // Runs for any list, so a single category is still selected even though its button is
             // hidden. An empty list leaves no category.
-            CategorySelected = serializedData.FirstOrDefault()?.DeviceType ?? string.Empty;
+            CategorySelected = mobileDataModel.FirstOrDefault()?.DeviceType ?? string.Empty;
 
             return true;
         }
@@ -466,19 +466,19 @@ namespace LanriNia.ViewModel
                 return true;
             }
 
-            var serializedData = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
+            var mobileDataModel = JsonConvert.DeserializeObject<List<MobileDataModel>>(dbData[0].Data);
 
             // With no category chosen, this only records the first device type and returns without
             // building the list, so a caller must run it again to see data.
-            if (string.IsNullOrEmpty(this.CategorySelected) && serializedData.Count > 0)
+            if (string.IsNullOrEmpty(this.CategorySelected) && mobileDataModel.Count > 0)
             {
-                this.CategorySelected = serializedData[0].DeviceType;
+                this.CategorySelected = mobileDataModel[0].DeviceType;
                 return true;
             }
 
-            var IspDetails = serializedData.Where(x => x.DeviceType.ToLower() == this.CategorySelected.ToLower()).FirstOrDefault();
+            var selectedCategoryData = mobileDataModel.Where(x => x.DeviceType.ToLower() == this.CategorySelected.ToLower()).FirstOrDefault();
 
-            if (IspDetails == null)
+            if (selectedCategoryData == null)
             {
                 return true;
             }
@@ -497,13 +497,13 @@ namespace LanriNia.ViewModel
             // outside.
             DateTime EndDateTime = DateTime.ParseExact(ToDate.ToString("dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 11:59:59:PM", "dd-MM-yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
 
-            var devices = IspDetails.Devices;
+            var devices = selectedCategoryData.Devices;
             var summaryObject = processingData.GetFilteredSummaryEntries(devices, locations, StartDateTime, EndDateTime); // Summary Data
             // Entries are sorted newest first before grouping, so days appear in descending order;
             // grouping uses the local date, so an entry near midnight UTC lands on its local day.
             // The key format "MMM dd yyyy" uses the current culture's month names.
             var groupedData = summaryObject.OrderByDescending(x => x.EntryTime.ToLocalTime()).ToList().GroupBy(x => x.EntryTime.ToLocalTime().ToString("MMM dd yyyy"));
-            var colSplit = processingData.DeseralizeColumnCombo(0, IspDetails.ColumnCombo);
+            var colSplit = processingData.DeseralizeColumnCombo(0, selectedCategoryData.ColumnCombo);
             foreach (var item in groupedData)
             {
                 // colnums is read by index against colSplit below, so it must return one count per
@@ -536,25 +536,25 @@ namespace LanriNia.ViewModel
         {
             var feedBack = (FeedbackViewModel)param;
 
-            var groupedType = feedBack.dataList.GroupBy<SummaryEntryModel, string>(x => x.Location).ToList();
+            var locationGroups = feedBack.dataList.GroupBy<SummaryEntryModel, string>(x => x.Location).ToList();
 
             ActualDataList.Clear();
-            foreach (var item in groupedType)
+            foreach (var item in locationGroups)
             {
-                ActualDataModel _acDataList = new ActualDataModel();
-                _acDataList.Location = item.Key;
+                ActualDataModel actualDataModel = new ActualDataModel();
+                actualDataModel.Location = item.Key;
 
-                foreach(var location in item.ToList().OrderBy(x=>x.EntryTime.ToLocalTime()).ToList())
+                foreach(var entry in item.ToList().OrderBy(x=>x.EntryTime.ToLocalTime()).ToList())
                 {
-                    _acDataList.items.Add(new ActualDataItemModel
+                    actualDataModel.items.Add(new ActualDataItemModel
                     {
-                        Time = location.EntryTime.ToLocalTime().ToString("hh:mm:ss tt"),
-                        Feedback = processingData.GetFeedbackVal(location),
-                        CustomerIdentity = location.Customer_Identity
+                        Time = entry.EntryTime.ToLocalTime().ToString("hh:mm:ss tt"),
+                        Feedback = processingData.GetFeedbackVal(entry),
+                        CustomerIdentity = entry.Customer_Identity
                     });
                 }
 
-                ActualDataList.Add(new ActualDataViewModel(_acDataList,true));
+                ActualDataList.Add(new ActualDataViewModel(actualDataModel,true));
             }
 
             ActualDataPanelIsVisible = true;
