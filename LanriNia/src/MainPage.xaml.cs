@@ -52,7 +52,7 @@ namespace LanriNia
 
             // The detail starts on the dashboard so the swap in OnMenuItemSelected always has a
             // page below the pushed one to remove.
-            Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(DashboardPage)));
+            Detail = new NavigationPage(new DashboardPage());
             SetDisplayName();
             
         }
@@ -73,8 +73,7 @@ namespace LanriNia
             var item = e.SelectedItem as MasterPageMenuItem;
             if (item != null)
             {
-                var targetpage =  item.TargetType;
-                await Detail.Navigation.PushAsync((Page)Activator.CreateInstance(targetpage));
+                await Detail.Navigation.PushAsync((Page)Activator.CreateInstance(item.TargetType));
 
                 // Pushing then removing the entry just below the top swaps the detail page in
                 // place, so the stack stays one page deep and Back does not return to the previous

@@ -43,11 +43,10 @@ namespace LanriNia.Droid.Services
         async void SendNotification(string messageBody, string messageType)
         {
             var title = "Cyvilix";
-            var message = messageBody;
             DbTable<StoreNotifications> dbTable = new DbTable<StoreNotifications>();
             var notification = new StoreNotifications()
             {
-                Message = message,
+                Message = messageBody,
                 DateTime = DateTime.Now.ToLocalTime(),
                 MessageType = messageType
             };
@@ -66,7 +65,7 @@ namespace LanriNia.Droid.Services
             var intent = new Intent(BaseContext, typeof(MainActivity));
 
             intent.SetAction("cyvilixNotification");
-            intent.PutExtra("Message", message);
+            intent.PutExtra("Message", messageBody);
             // A distinct request code per notification keeps each pending intent's "Message"
             // extra. With a shared code, UpdateCurrent would overwrite the extra of the earlier
             // matching intent.
@@ -75,11 +74,11 @@ namespace LanriNia.Droid.Services
             {
                 NotificationCompat.Builder builder;
                 // Android versions older than Android 8.0 (Oreo)
-                if ((int)Build.VERSION.SdkInt < 26)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.O)
                 {
                     builder = new NotificationCompat.Builder(BaseContext)
                         .SetContentTitle(title)
-                        .SetContentText(message)
+                        .SetContentText(messageBody)
                         .SetAutoCancel(true)
                         .SetSmallIcon(Resource.Drawable.icon)
                         .SetGroupSummary(true)
@@ -109,7 +108,7 @@ namespace LanriNia.Droid.Services
                     notificationChannel?.Dispose();
                     builder = new NotificationCompat.Builder(BaseContext, channelId)
                         .SetContentTitle(title)
-                        .SetContentText(message)
+                        .SetContentText(messageBody)
                         .SetAutoCancel(true)
                         .SetSmallIcon(Resource.Drawable.icon)
                         .SetContentIntent(pendingIntent)

@@ -16,11 +16,11 @@ namespace LanriNia.Converters
 
             if (!val)
             {
-                return (Style)Application.Current.Resources["lbl_bold_text"];
+                return Application.Current.Resources["lbl_bold_text"];
             }
             else
             {
-                return (Style)Application.Current.Resources["lbl_regular_text"];
+                return Application.Current.Resources["lbl_regular_text"];
             }
         }
 
@@ -30,11 +30,11 @@ namespace LanriNia.Converters
 
             if (!val)
             {
-                return (Style)Application.Current.Resources["lbl_bold_text"];
+                return Application.Current.Resources["lbl_bold_text"];
             }
             else
             {
-                return (Style)Application.Current.Resources["lbl_regular_text"];
+                return Application.Current.Resources["lbl_regular_text"];
             }
         }
     }

@@ -536,7 +536,7 @@ namespace LanriNia.ViewModel
         {
             var feedBack = (FeedbackViewModel)param;
 
-            var locationGroups = feedBack.dataList.GroupBy<SummaryEntryModel, string>(x => x.Location).ToList();
+            var locationGroups = feedBack.dataList.GroupBy(x => x.Location).ToList();
 
             ActualDataList.Clear();
             foreach (var item in locationGroups)

@@ -18,8 +18,6 @@ namespace LanriNia.Views
         }
         async void InitTable()
         {
-            var databasePath = System.IO.Path.Combine(System.Environment.GetFolderPath(
-                System.Environment.SpecialFolder.LocalApplicationData), "App.db3");
             DbTable<TestModel> db = new DbTable<TestModel>();
 
             // Migrate first so the table has every TestModel column, such as NewColumn, before the
@@ -35,7 +33,7 @@ namespace LanriNia.Views
 
             await db.SaveModal(item);
 
-            var resList = await db.GetTableList();
+            await db.GetTableList();
 
             // Reached only after the save and the read-back complete.
             dblbl.Text = "Current db version 1.0";
