@@ -33,9 +33,7 @@ namespace LanriNia.Views
 
             await db.SaveModal(item);
 
-            await db.GetTableList();
-
-            // Reached only after the save and the read-back complete.
+            // Reached only after the save completes.
             dblbl.Text = "Current db version 1.0";
         }
     }
